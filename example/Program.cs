@@ -64,11 +64,11 @@ public static class Game
         player.Char_middle = new GameObject("Char_middle");
         player.Char_left = Hidden("Char_left");
         player.Char_right = Hidden("Char_right");
-        frame.Bubble1 = Prefab("Bubble1", "Bubble", 2);
-        frame.Bubble2 = Prefab("Bubble2", "Bubble", 4);
-        frame.Bubble3 = Prefab("Bubble3", "Bubble", 6);
-        frame.Bubble4 = Prefab("Bubble4", "Bubble", 8);
-        frame.Bubble5 = Prefab("Bubble5", "Bubble", 10);
+        frame.Bubble1 = Prefab("Bubble1", "Bubble", 4);
+        frame.Bubble2 = Prefab("Bubble2", "Bubble", 6);
+        frame.Bubble3 = Prefab("Bubble3", "Bubble", 8);
+        frame.Bubble4 = Prefab("Bubble4", "Bubble", 10);
+        frame.Bubble5 = Prefab("Bubble5", "Bubble", 12);
         frame.BlueSpot = Prefab("BlueSpot", "Spot", 0);
         frame.GreenSpot = Prefab("GreenSpot", "Spot", 0);
         frame.YellowSpot = Prefab("YellowSpot", "Spot", 0);
