@@ -211,13 +211,14 @@ public static class Engine
             for (int j = i + 1; j < live.Length; j++)
             {
                 GameObject a = live[i], b = live[j];
+                Rigidbody ra = Body(a), rb = Body(b);
                 Vector3 d = a.transform.position - b.transform.position;
                 float ox = (a.size.x + b.size.x) / 2 - Math.Abs(d.x), oy = (a.size.y + b.size.y) / 2 - Math.Abs(d.y);
-                if (a.size.x == 0 || b.size.x == 0 || !(Body(a) || Body(b)) || ox <= 0 || oy <= 0) continue;
+                if (a.size.x == 0 || b.size.x == 0 || !(ra || rb) || ox <= 0 || oy <= 0) continue;
                 now.Add((a, b));
                 if (contacts.Contains((a, b))) continue;
-                if (!Body(b)) Bounce(Body(a), d, ox < oy);
-                if (!Body(a)) Bounce(Body(b), d * -1, ox < oy);
+                if (!rb) Bounce(ra, d, ox < oy);
+                if (!ra) Bounce(rb, d * -1, ox < oy);
                 foreach (var (self, other) in new[] { (a, b), (b, a) })
                     foreach (MonoBehaviour m in self.comps.OfType<MonoBehaviour>().ToArray())
                         Call(m, "OnCollisionEnter", new Collision { gameObject = other });
