@@ -63,7 +63,7 @@ public class CreateBubble : MonoBehaviour
         QualitySettings.antiAliasing = 2;
         level = 1;
         game = 0;
-        RefreshTime = Time.time + (1f * 1);
+        RefreshTime = Time.time + 1f;
         highscore = PlayerPrefs.GetInt("Highscore");
     }
     
@@ -194,7 +194,7 @@ public class CreateBubble : MonoBehaviour
             }else{
                 count++;
             }
-            RefreshTime = Time.time + (1f * 1);
+            RefreshTime = Time.time + 1f;
 
             // Advancing the level sets game to 0, which pauses time. ButtonStart must then be
             // pressed to spawn the next level's bubbles.
