@@ -42,8 +42,7 @@ public class CharControll : MonoBehaviour {
 			if( GameObject.Find( "Shot(Clone)" ) ){
 				Destroy( GameObject.Find( "Shot(Clone)" ) );	
 			}
-            Rigidbody shotClone;
-			shotClone = Instantiate (shot, new Vector3(transform.position.x, transform.position.y + 6, transform.position.z), transform.rotation) as Rigidbody;
+			Rigidbody shotClone = Instantiate (shot, new Vector3(transform.position.x, transform.position.y + 6, transform.position.z), transform.rotation);
 			shotClone.velocity = transform.TransformDirection( new Vector3(0,80,0) );      
 		}
 

@@ -90,8 +90,7 @@ public class CreateBubble : MonoBehaviour
         sx = Random.Range(0, 2) != 0 ? 1 : -1;
         sy = Random.Range(0, 2) != 0 ? 1 : -1;
         speed = Random.Range(3,6);
-        Rigidbody BubbleClone;
-        BubbleClone = Instantiate(Bubble, newPos, newRot) as Rigidbody;
+        Rigidbody BubbleClone = Instantiate(Bubble, newPos, newRot);
         BubbleClone.velocity = new Vector3(Random.Range(5, 10) * sx, Random.Range(5, 10) * sy, 0 ) * speed;
     }
 
@@ -101,11 +100,11 @@ public class CreateBubble : MonoBehaviour
     /// </summary>
     public void SetSpot(string ColorName, Vector3 newPos, Quaternion newRot)
     {        
-        if (ColorName == "Bubble1(Clone)"){ Rigidbody SpotClone = Instantiate(BlueSpot, newPos, newRot) as Rigidbody;}
-        if (ColorName == "Bubble2(Clone)") { Rigidbody SpotClone = Instantiate(GreenSpot, newPos, newRot) as Rigidbody; }
-        if (ColorName == "Bubble3(Clone)") { Rigidbody SpotClone = Instantiate(YellowSpot, newPos, newRot) as Rigidbody;}
-        if (ColorName == "Bubble4(Clone)") { Rigidbody SpotClone = Instantiate(OrangeSpot, newPos, newRot) as Rigidbody; }
-        if (ColorName == "Bubble5(Clone)") { Rigidbody SpotClone = Instantiate(RedSpot, newPos, newRot) as Rigidbody; }
+        if (ColorName == "Bubble1(Clone)") { Instantiate(BlueSpot, newPos, newRot); }
+        if (ColorName == "Bubble2(Clone)") { Instantiate(GreenSpot, newPos, newRot); }
+        if (ColorName == "Bubble3(Clone)") { Instantiate(YellowSpot, newPos, newRot); }
+        if (ColorName == "Bubble4(Clone)") { Instantiate(OrangeSpot, newPos, newRot); }
+        if (ColorName == "Bubble5(Clone)") { Instantiate(RedSpot, newPos, newRot); }
         
     }
 

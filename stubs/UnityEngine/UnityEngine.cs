@@ -31,7 +31,7 @@ public class Object
     // An object counts as existing until Destroy takes effect at the end of the frame.
     public static implicit operator bool(Object o) => o is not null && !o.go.gone;
 
-    public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+    public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
     {
         GameObject o = original.go, copy = new GameObject(o.name + "(Clone)") { tag = o.tag, size = o.size };
         copy.transform.position = position;
@@ -43,7 +43,7 @@ public class Object
             if (n is MonoBehaviour m) m.started = false;
             copy.comps.Add(n);
         }
-        return original == o ? copy : copy.comps[o.comps.IndexOf((Component)original)];
+        return (T)(original == o ? copy : (Object)copy.comps[o.comps.IndexOf(original as Component)]);
     }
 
     public static void Destroy(Object o) => Engine.doomed.Add(o.go);
