@@ -50,24 +50,18 @@ public class CharControll : MonoBehaviour {
         {
             if (transform.position.x > -49)
             {
-                if (transform.position.x > -49)
-                {
-                    Char_middle.SetActive(false);
-                    Char_left.SetActive(true);
-                    transform.Translate(new Vector3(1, 0, 0) * -50 * Time.deltaTime);
-                }
+                Char_middle.SetActive(false);
+                Char_left.SetActive(true);
+                transform.Translate(new Vector3(1, 0, 0) * -50 * Time.deltaTime);
             }
         }
         if (Input.GetKey(KeyCode.RightArrow))
         {
             if (transform.position.x < 49)
             {
-                if (transform.position.x < 49)
-                {
-                    Char_middle.SetActive(false);
-                    Char_right.SetActive(true);
-                    transform.Translate(new Vector3(1, 0, 0) * 50 * Time.deltaTime);
-                }              
+                Char_middle.SetActive(false);
+                Char_right.SetActive(true);
+                transform.Translate(new Vector3(1, 0, 0) * 50 * Time.deltaTime);
             }
         }   
 
