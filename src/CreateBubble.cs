@@ -42,7 +42,6 @@ public class CreateBubble : MonoBehaviour
     public CharControll Script_CharControll;
     public int game, level, highscore;
     float sx, sy, speed;
-    Rigidbody Bubble;
     public Rigidbody Bubble1;
     public Rigidbody BlueSpot;
     public Rigidbody Bubble2;
@@ -84,13 +83,12 @@ public class CreateBubble : MonoBehaviour
 
     void NewBubble(Rigidbody BubbleX, Vector3 newPos, Quaternion newRot)
     {
-        Bubble = BubbleX;
         // The signs pick one of four diagonal directions. The integer ranges exclude the upper
         // bound, so each speed component is 5 to 9 and speed is 3 to 5, giving 15 to 45 per axis.
         sx = Random.Range(0, 2) != 0 ? 1 : -1;
         sy = Random.Range(0, 2) != 0 ? 1 : -1;
         speed = Random.Range(3,6);
-        Rigidbody BubbleClone = Instantiate(Bubble, newPos, newRot);
+        Rigidbody BubbleClone = Instantiate(BubbleX, newPos, newRot);
         BubbleClone.velocity = new Vector3(Random.Range(5, 10) * sx, Random.Range(5, 10) * sy, 0 ) * speed;
     }
 
