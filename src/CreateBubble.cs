@@ -96,13 +96,13 @@ public class CreateBubble : MonoBehaviour
     /// Each bubble size leaves a spot of its own colour. The spots stay in the scene until
     /// ButtonMainMenu destroys everything tagged Spot.
     /// </summary>
-    public void SetSpot(string ColorName, Vector3 newPos, Quaternion newRot)
+    public void SetSpot(string BubbleName, Vector3 newPos, Quaternion newRot)
     {        
-        if (ColorName == "Bubble1(Clone)") { Instantiate(BlueSpot, newPos, newRot); }
-        if (ColorName == "Bubble2(Clone)") { Instantiate(GreenSpot, newPos, newRot); }
-        if (ColorName == "Bubble3(Clone)") { Instantiate(YellowSpot, newPos, newRot); }
-        if (ColorName == "Bubble4(Clone)") { Instantiate(OrangeSpot, newPos, newRot); }
-        if (ColorName == "Bubble5(Clone)") { Instantiate(RedSpot, newPos, newRot); }
+        if (BubbleName == "Bubble1(Clone)") { Instantiate(BlueSpot, newPos, newRot); }
+        if (BubbleName == "Bubble2(Clone)") { Instantiate(GreenSpot, newPos, newRot); }
+        if (BubbleName == "Bubble3(Clone)") { Instantiate(YellowSpot, newPos, newRot); }
+        if (BubbleName == "Bubble4(Clone)") { Instantiate(OrangeSpot, newPos, newRot); }
+        if (BubbleName == "Bubble5(Clone)") { Instantiate(RedSpot, newPos, newRot); }
         
     }
 
