@@ -109,7 +109,7 @@ public static class Game
                 Engine.Step();
                 break;
             case ["click", "Start" or "Resume" or "MainMenu" or "Exit"] when frame:
-                typeof(CreateBubble).GetMethod("Button" + w[1]).Invoke(frame.GetComponent(typeof(CreateBubble)), null);
+                typeof(CreateBubble).GetMethod("Button" + w[1]).Invoke(frame.GetComponent<CreateBubble>(), null);
                 Engine.Step();
                 break;
             default:
@@ -126,7 +126,7 @@ public static class Game
     public static string Active(string prefix) =>
         string.Join(" ", Engine.scene.Where(o => o.activeSelf && o.name.StartsWith(prefix)).Select(o => o.name));
 
-    public static string Text(string name) => ((Text)GameObject.Find(name).GetComponent(typeof(Text))).text;
+    public static string Text(string name) => GameObject.Find(name).GetComponent<Text>().text;
 
     static string Screen()
     {

@@ -12,7 +12,7 @@ public class Shot : MonoBehaviour {
         {
             Destroy(col.gameObject);
             GameObject script = GameObject.Find("Frame");
-			Script_CreateBubble = (CreateBubble)script.GetComponent(typeof(CreateBubble));			
+			Script_CreateBubble = script.GetComponent<CreateBubble>();			
 			Script_CreateBubble.VerifyBubble(col.gameObject.name, transform.position, transform.rotation);
 			Script_CreateBubble.SetSpot(col.gameObject.name, transform.position, transform.rotation);
 			            

@@ -29,9 +29,9 @@ public class Jobs : IDisposable
     }
 
     static void Do(params string[] commands) { foreach (string c in commands) Game.Command(c); }
-    static CreateBubble Frame => (CreateBubble)GameObject.Find("Frame").GetComponent(typeof(CreateBubble));
+    static CreateBubble Frame => GameObject.Find("Frame").GetComponent<CreateBubble>();
     static GameObject[] Tagged(string tag) => GameObject.FindGameObjectsWithTag(tag);
-    static Rigidbody Body(GameObject o) => (Rigidbody)o.GetComponent(typeof(Rigidbody));
+    static Rigidbody Body(GameObject o) => o.GetComponent<Rigidbody>();
     static string Panels => Game.Active("Panel");
     static Vector3 Player => GameObject.Find("Player").transform.position;
 

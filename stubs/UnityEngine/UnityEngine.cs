@@ -95,7 +95,7 @@ public class GameObject : Object
         return c;
     }
 
-    public Component GetComponent(Type type) => comps.FirstOrDefault(type.IsInstanceOfType);
+    public T GetComponent<T>() => comps.OfType<T>().FirstOrDefault();
     public void SetActive(bool value) => activeSelf = value;
     public static GameObject Find(string name) => Engine.scene.FirstOrDefault(o => o.activeSelf && o.name == name);
     public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.scene.Where(o => o.activeSelf && o.tag == tag).ToArray();
@@ -168,7 +168,7 @@ public static class Engine
         if (routine.MoveNext()) routines.Add((owner, routine, (routine.Current as WaitForSeconds)?.until ?? Time.time));
     }
 
-    static Rigidbody Body(GameObject o) => (Rigidbody)o.GetComponent(typeof(Rigidbody));
+    static Rigidbody Body(GameObject o) => o.GetComponent<Rigidbody>();
 
     // One frame: physics, then Start (once) and Update of every active object, then coroutines;
     // destroyed objects and a scene load take effect at the end.
