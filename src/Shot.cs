@@ -11,8 +11,8 @@ public class Shot : MonoBehaviour {
         if (col.gameObject.name.Contains("Bubble"))
         {
             Destroy(col.gameObject);
-            GameObject script = GameObject.Find("Frame");
-			Script_CreateBubble = script.GetComponent<CreateBubble>();			
+            GameObject frame = GameObject.Find("Frame");
+			Script_CreateBubble = frame.GetComponent<CreateBubble>();			
 			Script_CreateBubble.VerifyBubble(col.gameObject.name, transform.position, transform.rotation);
 			Script_CreateBubble.SetSpot(col.gameObject.name, transform.position, transform.rotation);
 			            
