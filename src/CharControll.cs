@@ -52,7 +52,7 @@ public class CharControll : MonoBehaviour {
             {
                 Char_middle.SetActive(false);
                 Char_left.SetActive(true);
-                transform.Translate(new Vector3(1, 0, 0) * -50 * Time.deltaTime);
+                transform.Translate(Vector3.right * -50 * Time.deltaTime);
             }
         }
         if (Input.GetKey(KeyCode.RightArrow))
@@ -61,7 +61,7 @@ public class CharControll : MonoBehaviour {
             {
                 Char_middle.SetActive(false);
                 Char_right.SetActive(true);
-                transform.Translate(new Vector3(1, 0, 0) * 50 * Time.deltaTime);
+                transform.Translate(Vector3.right * 50 * Time.deltaTime);
             }
         }   
 
