@@ -169,8 +169,6 @@ public static class Engine
         if (routine.MoveNext()) routines.Add((owner, routine, (routine.Current as WaitForSeconds)?.until ?? Time.time));
     }
 
-    static Rigidbody Body(GameObject o) => o.GetComponent<Rigidbody>();
-
     // One frame: physics, then Start (once) and Update of every active object, then coroutines;
     // destroyed objects and a scene load take effect at the end.
     public static void Step()
@@ -205,14 +203,15 @@ public static class Engine
     static void Physics()
     {
         GameObject[] live = scene.Where(o => o.activeSelf).ToArray();
-        foreach (GameObject o in live)
-            if (Body(o) is Rigidbody body) o.transform.position += body.velocity * Time.deltaTime;
+        Rigidbody[] bodies = live.Select(o => o.GetComponent<Rigidbody>()).ToArray();
+        for (int i = 0; i < live.Length; i++)
+            if (bodies[i]) live[i].transform.position += bodies[i].velocity * Time.deltaTime;
         var now = new HashSet<(GameObject, GameObject)>();
         for (int i = 0; i < live.Length; i++)
             for (int j = i + 1; j < live.Length; j++)
             {
                 GameObject a = live[i], b = live[j];
-                Rigidbody ra = Body(a), rb = Body(b);
+                Rigidbody ra = bodies[i], rb = bodies[j];
                 Vector3 d = a.transform.position - b.transform.position;
                 float ox = (a.size.x + b.size.x) / 2 - Math.Abs(d.x), oy = (a.size.y + b.size.y) / 2 - Math.Abs(d.y);
                 if (a.size.x == 0 || b.size.x == 0 || !(ra || rb) || ox <= 0 || oy <= 0) continue;
